@@ -146,7 +146,7 @@ public class GameControllerNormal : BaseController
 		//检测引导状态
 		if (sectionPos == 0 && LevelManager.level == 0 && !PrefManager.isUserGuidFinish(LevelManager.mode))
 		{
-			if (LevelManager.mode == GameMode.BASIC)
+			if (LevelManager.mode == GameMode.CLASSIC)
 			{
 				// Lifts the touch canvas while the basic guide runs. It drops back to 0 after the
 				// second guide step.

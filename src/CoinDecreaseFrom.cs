@@ -1,0 +1,5 @@
+public enum CoinDecreaseFrom
+{
+    hint,
+    unlockmode
+}

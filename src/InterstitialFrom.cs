@@ -1,0 +1,5 @@
+public enum InterstitialFrom
+{
+    levelFinish,
+    wakeup
+}
