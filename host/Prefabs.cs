@@ -114,8 +114,9 @@ namespace Host
             item.levelTxt = Txt(t, "levelTxt");
             item.star = Obj(t, "star");
             item.stars = new Image[3];
-            for (int i = 0; i < 3; i++) item.stars[i] = Make<Image>(item.star.transform, "star" + i);
-            item.lockImg = Obj(t, "lock");
+            for (int i = 0; i < 3; i++) (item.stars[i] = Make<Image>(item.star.transform, "star" + i)).sprite = Spr("star");
+            item.lockImg = Hidden(Make<Image>(t, "lock").gameObject);
+            item.lockImg.GetComponent<Image>().sprite = Spr("lock");
             item.locked = Spr("levelLocked");
             item.unlocked = Spr("levelUnlocked");
             item.colorLocked = new Color(0.6f, 0.6f, 0.6f);

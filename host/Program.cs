@@ -233,6 +233,8 @@ namespace Host
             {
                 foreach (Text text in go.GetComponents<Text>())
                     if (text.enabled && text.color.a > 0.01f) Console.WriteLine("[screen] " + PathOf(go) + ": " + text.text.Replace("\n", "\\n"));
+                foreach (Image image in go.GetComponents<Image>())
+                    if (image.enabled && image.overrideSprite != null) Console.WriteLine("[screen] " + PathOf(go) + " [" + image.overrideSprite.name + "]");
                 List<string> own = go.GetComponents<MonoBehaviour>().Where(c => c.GetType().Namespace == null && c.GetType().Assembly == Game)
                     .Select(c => c.GetType().Name).ToList();
                 Vector3 p = go.transform.position;

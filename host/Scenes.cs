@@ -54,7 +54,7 @@ namespace Host
                 Button page = Size(Btn(scroll.content, modes[i], home, "enterGameMode", null, -1620 + 1080 * i, 0), 1080, 1920);
                 page.gameObject.AddComponent<AlphaTree>().images = new List<Image> { page.GetComponent<Image>() };
                 page.gameObject.AddComponent<Animator>();
-                locks[i] = Make<Image>(page.transform, "lock", 0, 300);
+                if (i > 0) (locks[i] = Make<Image>(page.transform, "lock", 0, 300)).sprite = Spr("lock");
                 pager.title[i] = Txt(t, "title" + i, modes[i].ToUpper(), 0, 650);
             }
             pager.left = Btn(t, "left", pager, "pageToPrev", null, -450, 0).gameObject;
@@ -76,6 +76,7 @@ namespace Host
             interval.bottomUnlock = Spr("bottomUnlock");
             Button missions = Btn(t, "mission", null, null, null, -200, -800);
             Wire(missions, missions.gameObject.AddComponent<MissionEntrance>(), "onClick");
+            (missions.GetComponent<MissionEntrance>().img = Make<Image>(missions.transform, "badge")).sprite = Spr("badge");
             Btn(t, "setup", null, null, null, 200, -800).gameObject.AddComponent<ButtonOpenDialog>().type = DialogType.Setup;
             Btn(t, "shop", null, null, null, 400, -800).gameObject.AddComponent<ButtonOpenDialog>().type = DialogType.shop;
         }

@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Opens the dialogs as children of this object and keeps the open ones in order, the top one
-/// last. The back key goes to the top one.
+/// last. The back key goes to the top one. A scene load removes the open ones.
 /// </summary>
 public class DialogController : MonoBehaviour
 {
@@ -14,6 +15,14 @@ public class DialogController : MonoBehaviour
     void Awake()
     {
         instance = this;
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            foreach (Dialog dialog in dialogs)
+            {
+                Destroy(dialog.gameObject);
+            }
+            dialogs.Clear();
+        };
     }
 
     void Update()

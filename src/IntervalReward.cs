@@ -71,7 +71,7 @@ public class IntervalReward : MonoBehaviour {
             anim.SetTrigger(unlocked ? "shake" : "Idle");
         }
         if (!unlocked) {
-            countDownTxt.text = string.Format("{0:HHmmss}", new TimeSpan(0, 0, time));
+            countDownTxt.text = string.Format("{0:hh\\:mm\\:ss}", new TimeSpan(0, 0, time));
         }
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's UnityEngine.WWW: a real HTTP GET started in the constructor (10 s time-out);
-// a coroutine that yields it waits while keepWaiting. The setting PUZZLE_HOST_MAP
+// a coroutine that yields it waits while keepWaiting, each frame up to a frame's length of real time for the reply,
+// so the frame clock does not run ahead of a pending request. The setting PUZZLE_HOST_MAP
 // ("host=address[:port],...") sends the named hosts to an address on this machine.
 using System;
 using System.Net.Http;
@@ -12,13 +13,13 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
-        volatile bool done;
+        readonly Task task;
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
 
         public WWW(string url)
         {
-            Task.Run(async () =>
+            task = Task.Run(async () =>
             {
                 try
                 {
@@ -32,12 +33,11 @@ namespace UnityEngine
                 {
                     error = e is TaskCanceledException ? "Request timeout" : e.InnerException?.Message ?? e.Message;
                 }
-                done = true;
             });
         }
 
-        public bool isDone => done;
-        public bool keepWaiting => !done;
+        public bool isDone => task.IsCompleted;
+        public bool keepWaiting => !task.Wait(TimeSpan.FromSeconds(1 / 60.0));
         public string text => Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
 
         static Uri Map(string url)
