@@ -11,11 +11,7 @@ public class EconomyRuleTests
     /// <summary>The game booted once in this process (a first start, on Classic 1-1), with cleared prefs and default config.</summary>
     static void Boot()
     {
-        if (CoinManager.Instance == null)
-        {
-            Host.Program.Boot();
-            Host.Program.Do("wait 6");
-        }
+        TestSetup.BootOnce();
         PlayerPrefs.DeleteAll();
         RemoteConfig.Instance = new RemoteConfig();
     }

@@ -42,11 +42,7 @@ public class HomeRuleTests
     [Fact]
     public void DialogControllerReplacesOrStacksAndTheBackKeyAndSceneLoadsReachTheRightDialogs()
     {
-        if (CoinManager.Instance == null)
-        {
-            Host.Program.Boot();
-            Host.Program.Do("wait 6");
-        }
+        TestSetup.BootOnce();
         Host.Program.Do("scene Home");
         DialogController dialogs = DialogController.instance;
         Dialog mission = dialogs.GetDialog(DialogType.Mission);

@@ -241,11 +241,7 @@ public class RuleTests
             Assert.Equal(stars, LevelManager.getLevelStar());
         }
 
-        if (CoinManager.Instance == null)
-        {
-            Host.Program.Boot();
-            Host.Program.Do("wait 6");
-        }
+        TestSetup.BootOnce();
         PlayerPrefs.DeleteAll();
         LevelManager.mode = GameMode.CLASSIC;
         LevelManager.section = "1";

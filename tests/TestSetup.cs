@@ -14,4 +14,14 @@ static class TestSetup
         Environment.SetEnvironmentVariable("PUZZLE_DATA_DIR", Directory.CreateTempSubdirectory("twin-boards-unit").FullName);
         Environment.CurrentDirectory = HostRun.RepoRoot;
     }
+
+    /// <summary>The game started once in this process, as the host starts it (a first start, on Classic 1-1).</summary>
+    public static void BootOnce()
+    {
+        if (CoinManager.Instance == null)
+        {
+            Host.Program.Boot();
+            Host.Program.Do("wait 6");
+        }
+    }
 }
