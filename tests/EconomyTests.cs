@@ -15,8 +15,6 @@ public class EconomyTests
     /// <summary>What each "screen" printed, in order.</summary>
     static string[] Screens(string output) { return output.Split("> screen").Skip(1).ToArray(); }
 
-    static int Count(string output, string text) { return Regex.Matches(output, Regex.Escape(text)).Count; }
-
     [Fact]
     public void CoinsFlyInCountUpAndCountDownOnSpending()
     {
@@ -59,8 +57,8 @@ public class EconomyTests
             "swipe left", "swipe left", "swipe right", "swipe right", "wait 3", "call DialogWin.next", "wait 2",
             "swipe down", "swipe down", "swipe up", "swipe up", "swipe right", "wait 3", "click win(Clone)/video", "wait 2", "screen",
             "pause", "wait 61", "resume", "wait 1", "pause", "wait 61", "click freeCoin", "resume", "wait 2", "screen" }).ToArray());
-        Assert.Equal(2, Count(output, "value=30 {From=game_video}"));
-        Assert.Equal(1, Count(output, "value=50 {From=level_complete_video}"));
+        Assert.Equal(2, HostRun.Count(output, "value=30 {From=game_video}"));
+        Assert.Equal(1, HostRun.Count(output, "value=50 {From=level_complete_video}"));
         string[] s = Screens(output);
         Assert.Contains("title: Classic 1 - 4", s[0]);
         Assert.Contains("coinTxt: 254", s[1]);
@@ -68,7 +66,7 @@ public class EconomyTests
         string[] levels = output.Split("> call DialogWin.next");
         Assert.DoesNotContain("[ads] interstitial shown", levels[0]);
         Assert.DoesNotContain("[ads] banner shown", levels[0]);
-        Assert.Equal(1, Count(levels[1], "[ads] interstitial shown"));
+        Assert.Equal(1, HostRun.Count(levels[1], "[ads] interstitial shown"));
         Assert.Contains("[ads] banner shown", levels[1]);
         string[] pauses = levels[2].Split("> pause");
         Assert.DoesNotContain("[ads] interstitial shown", pauses[0]);
@@ -100,8 +98,8 @@ public class EconomyTests
         Assert.Contains("Video/progressTxt: 5/5", s[2]);
         Assert.Contains("Video/btnPanel/claim", s[2]);
         Assert.Contains("Home/mission/badge [badge]", s[2]);
-        Assert.Equal(4, Count(second, "value=30 {From=mission_video}"));
-        Assert.Equal(1, Count(second, "value=90 {From=mission_video_complete}"));
+        Assert.Equal(4, HostRun.Count(second, "value=30 {From=mission_video}"));
+        Assert.Equal(1, HostRun.Count(second, "value=90 {From=mission_video_complete}"));
         Assert.DoesNotContain("mission/badge", s[3]);
         Assert.Contains("coinTxt: 338", s[3]);
         Assert.Contains("no active object Video/btnPanel/claim", second);

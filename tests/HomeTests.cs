@@ -7,11 +7,6 @@ using Xunit;
 public class HomeTests
 {
     // Least-moves solutions: Classic 1-1 ... 2-2 and Mirror 1-1 ... 1-5.
-    static readonly string[] Classic =
-    {
-        "down left", "left left right right", "down down up up right", "right right right down down left",
-        "left right up up left down left", "right right right right left left left left", "right right down down up up left left left"
-    };
     static readonly string[] Mirror = { "right left down", "up right right down", "right down up left up", "right down down up up right", "right up up up left left down" };
 
     // The first classic level with its guide, won.
@@ -36,8 +31,6 @@ public class HomeTests
 
     // The output cut at each "screen": [i] is the i-th screen and what followed it.
     static string[] Screens(string output) { return output.Split("> screen"); }
-
-    static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
 
     const string ToHome = "click pause;wait 1;click home;wait 2";
 
@@ -66,13 +59,13 @@ public class HomeTests
     public void LevelSelectShowsProgressStarsFireworksOnceAndThePaywall()
     {
         using HostRun host = new HostRun();
-        string output = host.Run(Do("wait 6", First, Next, Classic.Skip(1).Take(4).SelectMany(Win), "screen;click back;wait 1;screen"));
+        string output = host.Run(Do("wait 6", First, Next, HostRun.Classic.Skip(1).Take(4).SelectMany(Win), "screen;click back;wait 1;screen"));
         string[] s = Screens(output);
         Assert.Contains("[audio] play firework", s[0]);
         Assert.Contains("Level/title: CLASSIC", s[1]);
-        Assert.Equal(15, Count(s[1], "[star]"));
-        Assert.Equal(6, Count(s[1], "[levelUnlocked]"));
-        Assert.Equal(2, Count(s[1], "[levelLocked]"));
+        Assert.Equal(15, HostRun.Count(s[1], "[star]"));
+        Assert.Equal(6, HostRun.Count(s[1], "[levelUnlocked]"));
+        Assert.Equal(2, HostRun.Count(s[1], "[levelLocked]"));
         Assert.Contains("[screen] scene Home", s[2]);
 
         output = host.Run(Do("wait 6;click Classic;wait 1;click back;wait 1;click right;wait 1;click right;wait 1",
@@ -119,7 +112,7 @@ public class HomeTests
     {
         using HostRun host = new HostRun();
         string[] s = Screens(host.Run(Do("wait 6", First, ToHome, "click right;wait 1;click Sokoban;wait 1;screen;click go;wait 2;screen",
-            "click levelItem[1];wait 2", Classic.Skip(1).Take(4).SelectMany(Win), "click levelItem[5];wait 2", Win(Classic[5]), Win(Classic[6]),
+            "click levelItem[1];wait 2", HostRun.Classic.Skip(1).Take(4).SelectMany(Win), "click levelItem[5];wait 2", Win(HostRun.Classic[5]), Win(HostRun.Classic[6]),
             "screen;click go;wait 2;screen;click Sokoban;wait 2;screen")));
         Assert.Contains("dialogs: DialogBoxUnlockDesc", s[1]);
         Assert.Contains("BoxUnlockDesc(Clone)/progress: 1/7", s[1]);

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
 
 /// <summary>Runs the start (host/) as a user does, in its own process with its own data folder, and returns what it printed.</summary>
 public sealed class HostRun : IDisposable
@@ -39,4 +41,25 @@ public sealed class HostRun : IDisposable
     }
 
     public void Dispose() { Directory.Delete(DataDir, true); }
+
+    /// <summary>The shortest answers of the shipped CLASSIC levels, in order.</summary>
+    public static readonly string[] Classic =
+    {
+        "down left", "left left right right", "down down up up right", "right right right down down left",
+        "left right up up left down left", "right right right right left left left left", "right right down down up up left left left"
+    };
+
+    public static int Count(string output, string text) { return Regex.Matches(output, Regex.Escape(text)).Count; }
+
+    /// <summary>Each part is found after the one before it.</summary>
+    public static void InOrder(string output, params string[] parts)
+    {
+        int at = 0;
+        foreach (string part in parts)
+        {
+            int found = output.IndexOf(part, at, StringComparison.Ordinal);
+            Assert.True(found >= 0, "missing, in order: " + part);
+            at = found + part.Length;
+        }
+    }
 }

@@ -7,8 +7,6 @@ using Xunit;
 public class PlayTests
 {
     // The least-move answers of the shipped classic levels in play order, and of the first Sokoban level.
-    static readonly string[] Classic = { "down left", "left left right right", "down down up up right", "right right right down down left",
-        "left right up up left down left", "right right right right left left left left", "right right down down up up left left left" };
     const string Box1 = "right down up left up right";
 
     static IEnumerable<string> Swipes(string dirs)
@@ -22,28 +20,17 @@ public class PlayTests
     static string[] Campaign(Func<int, IEnumerable<string>> before = null, Func<int, IEnumerable<string>> after = null)
     {
         var c = new List<string> { "wait 8" };
-        for (int i = 0; i < Classic.Length; i++)
+        for (int i = 0; i < HostRun.Classic.Length; i++)
         {
             c.AddRange(before?.Invoke(i) ?? new string[0]);
             if (i == 5) c.AddRange(new[] { "click levelItem[5]", "wait 3" });
-            c.AddRange(Swipes(Classic[i]));
+            c.AddRange(Swipes(HostRun.Classic[i]));
             if (i == 0) c.AddRange(new[] { "click guideTap", "click guideTap" });
             c.AddRange(after?.Invoke(i) ?? new string[0]);
             c.AddRange(new[] { "click next", "wait 3" });
         }
         c.AddRange(new[] { "click go", "wait 3", "click Sokoban", "wait 4", "screen", "click gotIt" });
         return c.ToArray();
-    }
-
-    static void InOrder(string output, params string[] parts)
-    {
-        int at = 0;
-        foreach (string p in parts)
-        {
-            int i = output.IndexOf(p, at, StringComparison.Ordinal);
-            Assert.True(i >= 0, "not found after " + at + ": " + p);
-            at = i + p.Length;
-        }
     }
 
     [Fact]
@@ -55,7 +42,7 @@ public class PlayTests
             : i == 3 ? new[] { "swipe right", "wait 1", "screen", "swipe right", "wait 1", "screen", "click reset", "wait 3" }
             : null).Concat(new[] { "swipe right", "swipe down", "swipe up", "wait 1", "screen", "swipe up", "wait 1", "screen", "click reset", "wait 3" })
             .Concat(Swipes(Box1)).Append("screen").ToArray());
-        InOrder(classic, "manMain(Clone) (166.4, 420)", "title: Classic 1 - 2", "steps: 0",                  // blocked: no move, no step
+        HostRun.InOrder(classic, "manMain(Clone) (166.4, 420)", "title: Classic 1 - 2", "steps: 0",                  // blocked: no move, no step
             "manMain(Clone) (-83.2, 170.4)", "manSimulation(Clone) (83.2, -336.8)", "title: Classic 1 - 4", "steps: 1",
             "[audio] play hole", "manMain(Clone) (-249.6, 669.6)", "manSimulation(Clone) (83.2, -336.8)", "steps: 2",
             "title: Box 1 - 1", "> swipe up", "manMain(Clone) (0, 420)", "manSimulation(Clone) (-83.2, -503.2)", "box(Clone) (-83.2, -336.8)", "steps: 3",
@@ -64,12 +51,12 @@ public class PlayTests
 
         string mirror = host.Run("wait 8", "click right", "wait 1", "click Mirror", "wait 1", "click video", "wait 5", "click gotIt",
             "swipe right", "wait 1", "screen", "swipe left", "wait 1", "screen", "swipe down", "wait 3", "screen");
-        InOrder(mirror, "manMain(Clone) (0, 420)", "manSimulation(Clone) (-166.4, -586.4)", "title: Mirror 1 - 1", "steps: 1",
+        HostRun.InOrder(mirror, "manMain(Clone) (0, 420)", "manSimulation(Clone) (-166.4, -586.4)", "title: Mirror 1 - 1", "steps: 1",
             "manMain(Clone) (-166.4, 420)", "manSimulation(Clone) (0, -586.4)", "steps: 2", "dialogs: DialogWin", "steps: 3");
 
         string galaxy = host.Run(new[] { "wait 8", "click right", "wait 1", "click Galaxy", "wait 1", "click video", "wait 5", "click gotIt", "click gotIt",
             "swipe left", "wait 1", "screen", "click reset", "wait 3" }.Concat(Swipes("right down right")).Append("screen").ToArray());
-        InOrder(galaxy, "manMain(Clone) (166.4, 420)", "manSimulation(Clone) (0, -420)", "title: Galaxy 1 - 1", "steps: 1",
+        HostRun.InOrder(galaxy, "manMain(Clone) (166.4, 420)", "manSimulation(Clone) (0, -420)", "title: Galaxy 1 - 1", "steps: 1",
             "dialogs: DialogWin", "steps: 3");
     }
 
@@ -81,7 +68,7 @@ public class PlayTests
                 "click undo", "click undo", "wait 1", "screen", "swipe left", "swipe down", "click reset", "wait 3", "screen" } : null)
             .Concat(Swipes(Box1)).Concat(new[] { "click next", "wait 3", "swipe up", "swipe up", "swipe left", "swipe left", "swipe down", "swipe down",
                 "wait 1", "screen", "click undo", "wait 1", "screen" }).ToArray());
-        InOrder(output, "> swipe down", "manMain(Clone) (0, 253.6)", "manSimulation(Clone) (-166.4, -420)", "steps: 2",
+        HostRun.InOrder(output, "> swipe down", "manMain(Clone) (0, 253.6)", "manSimulation(Clone) (-166.4, -420)", "steps: 2",
             "> click undo", "manMain(Clone) (0, 420)", "manSimulation(Clone) (-166.4, -253.6)", "steps: 1",
             "> click undo", "manMain(Clone) (166.4, 420)", "manSimulation(Clone) (0, -253.6)", "steps: 0",     // a second undo has nothing to take back
             "> click reset", "manMain(Clone) (166.4, 420)", "manSimulation(Clone) (0, -253.6)", "steps: 0",
@@ -98,7 +85,7 @@ public class PlayTests
             : i == 3 ? new[] { "click hint", "wait 1", "screen", "call PrefManager.getCoin", "click close", "wait 1" } : null;
         string output = host.Run(Campaign(hint).Concat(new[] { "swipe up", "call PrefManager.getCoin", "click freeCoin", "wait 2", "click hint", "wait 1",
             "call PrefManager.getCoin", "screen", "swipe up", "wait 1", "screen" }).Concat(Swipes(Box1)).Append("screen").ToArray());
-        InOrder(output, "> click hint", "[host] = 68", "> swipe up", "steps: 0", "[audio] play finish",
+        HostRun.InOrder(output, "> click hint", "[host] = 68", "> swipe up", "steps: 0", "[audio] play finish",
             "> click hint", "[host] = 16", "> swipe right", "steps: 0", "[audio] play finish",
             "> click hint", "dialogs: DialogShop", "[host] = 24",
             "title: Box 1 - 1", "> click hint", "[host] = 28", "manMain(Clone) (-166.4, 420)", "manSimulation(Clone) (-249.6, -669.6)", "steps: 1", "> swipe up", "steps: 1", "dialogs: DialogWin", "steps: 7");
@@ -120,7 +107,7 @@ public class PlayTests
                 : i == 5 ? new[] { "screen", "call PrefManager.getUnlockSection CLASSIC" } : null,
             i => i == 0 ? new[] { "screen" }.Concat(stars(0)).Concat(new[] { "click replay", "wait 3" }).Concat(Swipes("right left down left")).Concat(stars(0))
                 : i == 1 ? stars(1) : i >= 5 ? new[] { "call PrefManager.isModeUnlocked SOKOBAN" } : null));
-        InOrder(output, "value=5", "value=1", "value=2", "dialogs: DialogWin", "win(Clone)/steps: 2", "star2Step: 3", "star3Step: 2", "[host] = 3", "[host] = 128",
+        HostRun.InOrder(output, "value=5", "value=1", "value=2", "dialogs: DialogWin", "win(Clone)/steps: 2", "star2Step: 3", "star3Step: 2", "[host] = 3", "[host] = 128",
             "> click replay", "[host] = 3", "[host] = 128",
             "win(Clone)/steps: 5", "star2Step: 6", "star3Step: 4", "[host] = 2", "[host] = 134", "> click replay", "value=2", "[host] = 3", "[host] = 136",
             "level start CLASSIC-Classic 1-3", "level start CLASSIC-Classic 1-5", "[scene] Level", "[audio] play firework", "name: Classic 2", "levelItem [levelUnlocked]", "levelItem [levelLocked]",
@@ -142,10 +129,10 @@ public class PlayTests
             .Concat(new[] { "click Mirror", "wait 4", "screen" }).Concat(home)
             .Concat(new[] { "click right", "wait 1", "click Galaxy", "wait 1", "click video", "wait 5", "screen", "click gotIt", "click gotIt" }).Concat(home)
             .Concat(new[] { "click Galaxy", "wait 4", "screen" }).ToArray());
-        InOrder(output, "userGuide(Clone)", "> swipe left", "dialogs: none", "steps: 0", "userGuide(Clone)", "> swipe down", "> click guideTap", "> click guideTap",
+        HostRun.InOrder(output, "userGuide(Clone)", "> swipe left", "dialogs: none", "steps: 0", "userGuide(Clone)", "> swipe down", "> click guideTap", "> click guideTap",
             "gamelplay_guidecomplete", "> screen", "dialogs: DialogWin", "title: Classic 1 - 1", "> click next");
         Assert.DoesNotContain("userGuide(Clone)", Between(output, "gamelplay_guidecomplete", "> click next"));
-        InOrder(output, "dialogs: DialogGuideBoxMode", "title: Box 1 - 1", "> click gotIt", "> click Sokoban", "dialogs: none", "title: Box 1 - 1",
+        HostRun.InOrder(output, "dialogs: DialogGuideBoxMode", "title: Box 1 - 1", "> click gotIt", "> click Sokoban", "dialogs: none", "title: Box 1 - 1",
             "> click levelItem[3]", "dialogs: DialogGuideHole", "title: Classic 1 - 4", "> click levelItem[3]", "dialogs: none", "title: Classic 1 - 4",
             "dialogs: DialogGuideMirrorMode", "title: Mirror 1 - 1", "> click Mirror", "dialogs: none", "title: Mirror 1 - 1",
             "dialogs: DialogGuideGalaxyMode", "title: Galaxy 1 - 1", "> click Galaxy", "dialogs: none", "title: Galaxy 1 - 1");
@@ -158,9 +145,9 @@ public class PlayTests
         string first = host.Run("wait 8", "click pause", "click home", "wait 3", "click right", "wait 1", "click right", "wait 1", "click right", "wait 1",
             "click Galaxy", "wait 1", "click video", "wait 5", "click gotIt", "click gotIt", "call PrefManager.getGalaxyHelpLineVisibility",
             "tap", "tap", "call PrefManager.getGalaxyHelpLineVisibility", "wait 1", "tap", "wait 1", "call PrefManager.getGalaxyHelpLineVisibility", "screen");
-        InOrder(first, "[host] = True", "> tap", "> tap", "[host] = False", "> tap", "[host] = False", "title: Galaxy 1 - 1");
+        HostRun.InOrder(first, "[host] = True", "> tap", "> tap", "[host] = False", "> tap", "[host] = False", "title: Galaxy 1 - 1");
         string second = host.Run("wait 8", "click Galaxy", "wait 4", "call PrefManager.getGalaxyHelpLineVisibility", "tap", "tap",
             "call PrefManager.getGalaxyHelpLineVisibility", "screen");
-        InOrder(second, "[host] = False", "> tap", "> tap", "[host] = True", "title: Galaxy 1 - 1");
+        HostRun.InOrder(second, "[host] = False", "> tap", "> tap", "[host] = True", "title: Galaxy 1 - 1");
     }
 }
