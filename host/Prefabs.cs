@@ -178,6 +178,7 @@ namespace Host
             win.star3Step = Txt(t, "star3Step");
             win.stars = new List<GameObject>();
             for (int i = 0; i < 3; i++) win.stars.Add(Hidden(Obj(t, "star" + i, -200 + 200 * i, 300)));
+            foreach (GameObject star in win.stars) star.AddComponent<Image>().sprite = Spr("star");
             win.videoBtn = Hidden(Video(t, "video", VideoFrom.WinPromote).gameObject);
             win.videoRewardtxt = Txt(win.videoBtn.transform, "value");
             win.btnReplay = Hidden(Btn(t, "replay", win, "replay").gameObject);

@@ -13,6 +13,7 @@ public class BootTests
         Assert.Contains("userGuide(Clone)", first);
         Assert.Contains("dialogs: DialogWin", first);
         Assert.Contains("MainNormal/steps: 2", first);
+        Assert.Contains("win(Clone)/star2 [star]", first);
 
         string second = host.Run("wait 6", "screen");
         Assert.Contains("[scene] Home", second);
