@@ -11,7 +11,9 @@ static class TestSetup
     [ModuleInitializer]
     internal static void Init()
     {
-        Environment.SetEnvironmentVariable("PUZZLE_DATA_DIR", Directory.CreateTempSubdirectory("twin-boards-unit").FullName);
+        string dataDir = Directory.CreateTempSubdirectory("twin-boards-unit").FullName;
+        Environment.SetEnvironmentVariable("PUZZLE_DATA_DIR", dataDir);
+        AppDomain.CurrentDomain.ProcessExit += (sender, args) => Directory.Delete(dataDir, true);
         Environment.CurrentDirectory = HostRun.RepoRoot;
     }
 
