@@ -15,23 +15,11 @@ namespace UnityEngine
 
         public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; } }
 
-        public string tag { get { return go.tag; } set { go.tag = value; } }
-
-        public bool CompareTag(string t) { return go.CompareTag(t); }
-
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
 
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-
-        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-
-        public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component

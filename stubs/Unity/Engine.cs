@@ -35,7 +35,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float at;
-            public float repeat;
         }
 
         /// <summary>The host's part: what a scene of that name holds, built when it loads.</summary>
@@ -92,7 +91,7 @@ namespace UnityEngine
             foreach (Invocation inv in invokes.ToArray())
             {
                 if (inv.at > Time.time + 1e-4f || !invokes.Contains(inv)) continue;
-                if (inv.repeat < 0) invokes.Remove(inv); else inv.at += Math.Max(inv.repeat, FrameTime);
+                invokes.Remove(inv);
                 if (inv.owner != null) CallByName(inv.owner, inv.method, new object[0]);
             }
             foreach (Component c in live)

@@ -15,8 +15,6 @@ namespace UnityEngine
         [NonSerialized] internal bool wasActive;
         [NonSerialized] private RectTransform rectTransform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -29,10 +27,6 @@ namespace UnityEngine
         public Transform transform { get { return rectTransform; } }
 
         public GameObject gameObject { get { return this; } }
-
-        public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
 
         public bool activeSelf { get { return activeSelfValue; } }
 
@@ -53,8 +47,6 @@ namespace UnityEngine
             activeSelfValue = value;
             Engine.Refresh(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -90,12 +82,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return components.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : GetComponent<T>();
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -110,14 +96,6 @@ namespace UnityEngine
                 if (c is T t) list.Add(t);
             foreach (Transform child in go.transform)
                 Collect(child.gameObject, list, includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-                foreach (Component c in t.gameObject.components)
-                    if (c is T found) return found;
-            return default(T);
         }
 
         public void SendMessage(string methodName, object value = null)

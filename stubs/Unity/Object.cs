@@ -29,13 +29,9 @@ namespace UnityEngine
 
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
-        public int GetInstanceID() { return GetHashCode(); }
-
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -47,18 +43,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Clone.Copy(original, parent, false, Vector3.zero); }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return Clone.Copy(original, parent, false, Vector3.zero); }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Clone.Copy(original, null, true, position); }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return Clone.Copy(original, parent, true, position); }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Engine.Live())
-                foreach (Component c in go.components)
-                    if (c is T t && go.activeInHierarchy) return t;
-            return null;
-        }
     }
 }

@@ -39,8 +39,6 @@ namespace UnityEngine
 
         public Quaternion rotation { get { return Quaternion.Euler(eulerAngles); } set { eulerAngles = value.eulerAngles; } }
 
-        public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
-
         public Vector3 lossyScale
         {
             get
@@ -50,17 +48,7 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 up { get { return Vector3.up; } }
-
-        public Vector3 right { get { return Vector3.right; } }
-
-        public Vector3 forward { get { return Vector3.forward; } }
-
         public void Rotate(Vector3 eulers) { localEulerAngles += eulers; }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
-        public void Translate(Vector3 translation) { localPosition += translation; }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
@@ -84,33 +72,11 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentValue)
-                if (t == other) return true;
-            return false;
-        }
-
-        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentValue == null) return;
-            parentValue.children.Remove(this);
-            parentValue.children.Insert(Mathf.Clamp(index, 0, parentValue.children.Count), this);
-        }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
     }
 
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
@@ -137,11 +103,6 @@ namespace UnityEngine
         {
             sizeDelta = max - min;
             anchoredPosition = min + new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y);
-        }
-
-        public void SetSizeWithCurrentAnchors(int axis, float size)
-        {
-            if (axis == 0) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size);
         }
     }
 }
