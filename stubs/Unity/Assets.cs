@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine's assets: Sprite, Material (keeps the values set on it), AnimationClip,
+// Stand-in for the Unity engine's assets: Sprite, Material, AnimationClip,
 // RuntimeAnimatorController, Texture and Texture2D (pixels in memory, ReadPixels of the blank screen,
 // EncodeToJPG a real JPEG through StbImageWriteSharp).
-using System.Collections.Generic;
 using System.IO;
 using StbImageWriteSharp;
 
@@ -11,10 +10,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0; }
+        public void SetFloat(string name, float value) { }
     }
 
     public class AnimationClip : Object

@@ -16,7 +16,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position, delta, pressPosition;
+        public Vector2 position, delta;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UnityEngine.Events: UnityAction and UnityEvent, a list of listeners
-// called in the order they were added (a listener may add or remove listeners while it is called).
+// called in the order they were added (a listener may add listeners while it is called).
 using System;
 using System.Collections.Generic;
 
@@ -14,8 +14,6 @@ namespace UnityEngine.Events
         [NonSerialized] readonly List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
     }
 
@@ -25,8 +23,6 @@ namespace UnityEngine.Events
         [NonSerialized] readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in calls.ToArray()) call(arg0); }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's rendering components: Camera (Camera.main), Canvas, Renderer,
 // SpriteRenderer and Animator. Nothing is drawn or animated; the values set are kept for the host to show.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -55,11 +54,9 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1;
         [NonSerialized] public string lastTrigger, state;
-        [NonSerialized] readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 
         public void SetTrigger(string name) { lastTrigger = name; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
+        public void SetInteger(string name, int value) { }
         public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; }
         public void Update(float deltaTime) { }
     }
