@@ -1,5 +1,5 @@
 // The host's part: an animation clip's event as a prefab's Animator holds it (the stand-in Animator plays no
-// clips): the named method of the target is called that many seconds after the object starts.
+// clips): the named method of the target is called that many seconds after each time the object is enabled.
 using System.Collections;
 using UnityEngine;
 
@@ -11,7 +11,7 @@ namespace Host
         public string method;
         public float time;
 
-        void Start() { StartCoroutine(Fire()); }
+        void OnEnable() { StartCoroutine(Fire()); }
 
         IEnumerator Fire()
         {

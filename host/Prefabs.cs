@@ -55,6 +55,7 @@ namespace Host
             GalaxyLightPrefab = Prefab<GalaxyLight>("galaxyLight");
             GalaxyLightPrefab.gameObject.AddComponent<Animator>();
             GalaxyLightPrefab.gameObject.AddComponent<SpriteRenderer>().sprite = Spr("galaxyLight");
+            Clip(GalaxyLightPrefab, "hide", 0.5f);
             ManMain = Figure(Prefab<Man>("manMain"));
             ManSimulation = Figure(Prefab<Man>("manSimulation"));
             BoxPrefab = Prefab<Box>("box");

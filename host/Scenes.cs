@@ -74,9 +74,7 @@ namespace Host
             interval.topUnlock = Spr("topUnlock");
             interval.bottomlock = Spr("bottomLock");
             interval.bottomUnlock = Spr("bottomUnlock");
-            Button missions = Btn(t, "mission", null, null, null, -200, -800);
-            Wire(missions, missions.gameObject.AddComponent<MissionEntrance>(), "onClick");
-            (missions.GetComponent<MissionEntrance>().img = Make<Image>(missions.transform, "badge")).sprite = Spr("badge");
+            Missions(t, -200, -800);
             Btn(t, "setup", null, null, null, 200, -800).gameObject.AddComponent<ButtonOpenDialog>().type = DialogType.Setup;
             Btn(t, "shop", null, null, null, 400, -800).gameObject.AddComponent<ButtonOpenDialog>().type = DialogType.shop;
         }
@@ -138,6 +136,15 @@ namespace Host
             Btn(t, "reset", game, "onReset", null, -100, -880);
             Btn(t, "undo", game, "stepBack", null, 100, -880);
             Video(t, "freeCoin", VideoFrom.FREE_COIN).transform.localPosition = new Vector3(300, -880, 0);
+            Missions(t, 450, 880);
+        }
+
+        // The mission button with its badge; MissionEntrance opens DialogMission.
+        static void Missions(Transform t, float x, float y)
+        {
+            Button missions = Btn(t, "mission", null, null, null, x, y);
+            Wire(missions, missions.gameObject.AddComponent<MissionEntrance>(), "onClick");
+            (missions.GetComponent<MissionEntrance>().img = Make<Image>(missions.transform, "badge")).sprite = Spr("badge");
         }
 
         static void Generator()
@@ -154,7 +161,7 @@ namespace Host
                 new Color(1, 0.3f, 0.3f), new Color(0.3f, 1, 0.3f), new Color(0.3f, 0.3f, 1),
                 new Color(1, 1, 0.3f), new Color(1, 0.3f, 1), new Color(0.3f, 1, 1)
             };
-            gen.mode = GameMode.CLASSIC;
+            gen.mode = (GameMode)System.Enum.Parse(typeof(GameMode), System.Environment.GetEnvironmentVariable("PUZZLE_GENERATOR_MODE") ?? "CLASSIC", true);
             foreach (string method in new[] { "load", "caculate", "save", "play" }) Btn(t, method, gen, method);
         }
 

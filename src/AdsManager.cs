@@ -205,15 +205,13 @@ public class AdsManager : MonoBehaviour
 
     void onInterstitialClose1()
     {
-        if(onInterstitialClose != null)
-        {
-            // The callback can come off the Unity thread, so the handler and the sound call are
-            // queued to the main thread. Music only resumes if a close listener exists.
-            UnityMainThreadDispatcher.EnqueueAction(()=>{
-                    onInterstitialClose();
-                SoundManager.Instance.bgResume();
-            });
-        }
+        // The callback can come off the Unity thread, so the handler and the sound call are
+        // queued to the main thread.
+        UnityMainThreadDispatcher.EnqueueAction(()=>{
+            if(onInterstitialClose != null)
+                onInterstitialClose();
+            SoundManager.Instance.bgResume();
+        });
     }
 
     bool unPauseFromVideo;
@@ -234,13 +232,11 @@ public class AdsManager : MonoBehaviour
         {
             unPauseFromVideo = false;
         });
-        if (onRewardVideoClose != null)
-        {
-            UnityMainThreadDispatcher.EnqueueAction(()=>{
+        UnityMainThreadDispatcher.EnqueueAction(()=>{
+            if (onRewardVideoClose != null)
                 onRewardVideoClose(videoFrom);
 SoundManager.Instance.bgResume();
-            });
-        }
+        });
         // The flag is reset before dispatch so a later close without a reward does not grant it
         // twice.
         if(rewarded)

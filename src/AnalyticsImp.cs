@@ -59,9 +59,7 @@ public class AnalyticsImp
         Dictionary<string, string> paras = new Dictionary<string, string>();
         foreach (KeyValuePair<string, object> item in parameters)
         {
-            // A null parameter value throws here. The (name, key, value) overload turns null into
-            // an empty string first.
-            paras.Add(item.Key, item.Value.ToString());
+            paras.Add(item.Key, item.Value == null ? string.Empty : item.Value.ToString());
         }
 
         return paras;

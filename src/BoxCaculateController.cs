@@ -85,7 +85,7 @@ public class BoxCaculateController : MonoBehaviour
             TextWriter tw;
             // Results are appended, so each run adds lines after any earlier output; unsolvable
             // levels write a message line instead of a level.
-            tw = new StreamWriter(Directory.GetCurrentDirectory() + "/data_result.txt", true, Encoding.ASCII);
+            tw = new StreamWriter(Directory.GetCurrentDirectory() + "/data_result.txt", true, Encoding.UTF8);
             tw.Write(txt + "\n");
             tw.Flush();
             tw.Close();

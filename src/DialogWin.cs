@@ -222,8 +222,7 @@ public class DialogWin:Dialog
 		if(shouldShowInterstital())
 		{
 			showTimes = 0;
-			// The label is "level" when the time interval has elapsed and "time" otherwise.
-			string condition = (Util.GetCurrentTime() - AdsManager.Instance.lastInterstitialShowTime >= RemoteConfig.Instance.interstitial_time_interval)? "level":"time";
+			string condition = (Util.GetCurrentTime() - AdsManager.Instance.lastInterstitialShowTime >= RemoteConfig.Instance.interstitial_time_interval)? "time":"level";
 			AdsManager.Instance.showInterstitial(InterstitialFrom.levelFinish, condition);
 		}
 	}
@@ -237,7 +236,7 @@ public class DialogWin:Dialog
 			{
 				return true;
 			}
-			string condition = (Util.GetCurrentTime() - AdsManager.Instance.lastInterstitialShowTime >= RemoteConfig.Instance.interstitial_time_interval)? "level":"time";
+			string condition = (Util.GetCurrentTime() - AdsManager.Instance.lastInterstitialShowTime >= RemoteConfig.Instance.interstitial_time_interval)? "time":"level";
 			Dictionary<string,object> dict = new Dictionary<string,object>();
 			dict.Add("From",InterstitialFrom.levelFinish.ToString());
 			dict.Add("Condition",condition);

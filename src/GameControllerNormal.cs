@@ -640,6 +640,10 @@ public class GameControllerNormal : BaseController
 		AnalyticsImp.LogAppEvent("gameplay_levelenter", dict);
 		complete = false;
 		reset();
+		if (levelInfo.hasHole() && !PrefManager.isUserGuidHoleFinish())
+		{
+			DialogController.instance.ShowDialog(DialogType.guideHole, DialogShow.REPLACE_CURRENT);
+		}
 	}
 
 	/// <summary>

@@ -36,6 +36,7 @@ public class HomeController : BaseController {
         MessageManager.instance.Subscribe(MessageManager.Event.MODE_UNLOCKED, onFullyUnlockMode);
         MessageManager.instance.Subscribe(MessageManager.Event.MODE_FREE_TRAIL, onModeFreeTrail);
         MessageManager.instance.Subscribe(MessageManager.Event.BOX_UNLOCKDESC_GO, onBoxUnlockDescGo);
+        MessageManager.instance.Subscribe(MessageManager.Event.MISSION_MODE_GO, onMissionModeGo);
 
         modes.Add(GameMode.CLASSIC);
         modes.Add(GameMode.SOKOBAN);
@@ -52,6 +53,7 @@ public class HomeController : BaseController {
         MessageManager.instance.Unsubscribe(MessageManager.Event.MODE_UNLOCKED, onFullyUnlockMode);
         MessageManager.instance.Unsubscribe(MessageManager.Event.MODE_FREE_TRAIL, onModeFreeTrail);
         MessageManager.instance.Unsubscribe(MessageManager.Event.BOX_UNLOCKDESC_GO, onBoxUnlockDescGo);
+        MessageManager.instance.Unsubscribe(MessageManager.Event.MISSION_MODE_GO, onMissionModeGo);
         if (timerBoxAnim != null) {
             timerBoxAnim.Cancel();
         }
@@ -146,6 +148,11 @@ public class HomeController : BaseController {
 
     private void onBoxUnlockDescGo() {
         modeSelect = GameMode.CLASSIC;
+        enterGameMode();
+    }
+
+    private void onMissionModeGo(GameMode mode) {
+        modeSelect = mode;
         enterGameMode();
     }
 

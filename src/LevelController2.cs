@@ -37,12 +37,17 @@ public class LevelController2 : BaseController {
         back.gameObject.transform.localScale = Vector3.zero;
         Section section = LevelManager.getSection();
         title.text = section.name;
+        int unlockIndex = PrefManager.getUnlockSection(LevelManager.mode);
+        int sectionIndex = DataManager.getSectionIndex(LevelManager.mode, section.id);
         for (int i = 0; i < section.levelCount; i++) {
             LevelItem item = Instantiate(levelItemPrefab);
             item.transform.SetParent(group.transform);
             item.transform.localScale = Vector3.zero;
             item.level = i;
-            item.GetComponent<Button>().onClick.AddListener(play);
+            item.section = section.id;
+            item.sectionUnlocked = unlockIndex >= sectionIndex;
+            item.refresh();
+            item.GetComponent<Button>().onClick.AddListener(() => play(item));
             allLevels.Add(item.gameObject);
         }
         yield return 0;
@@ -65,8 +70,14 @@ public class LevelController2 : BaseController {
         }));
     }
 
-    private void play() {
+    private void play(LevelItem item) {
+        if (item.isLevelLocked) {
+            item.onClick();
+            return;
+        }
         StartCoroutine(exit(()=> {
+            LevelManager.level = item.level;
+            LevelManager.section = item.section;
             LevelManager.playGame();
         }));
     }

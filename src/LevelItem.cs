@@ -22,7 +22,7 @@ public class LevelItem : MonoBehaviour {
     [HideInInspector]
     public  bool sectionUnlocked;
 
-    private bool isLevelLocked = false;
+    public bool isLevelLocked = false;
 
     private void Awake() {
         MessageManager.instance.Subscribe(MessageManager.Event.MODE_UNLOCKED, setUnlocked);
@@ -76,6 +76,9 @@ public class LevelItem : MonoBehaviour {
                 isLevelLocked = true;
                 levelTxt.color = colorLocked;
                 bg.overrideSprite = locked;
+            } else {
+                lockImg.SetActive(false);
+                isLevelLocked = false;
             }
         } else {
             lockImg.SetActive(false);

@@ -64,8 +64,7 @@ public class SectionController : BaseController
             item.transform.SetParent(group.transform);
             item.transform.localScale = Vector3.one;
             item.section = levelConfig.sections[i];
-            // Every section is unlocked here. unlockIndex is read but not used for this.
-            item.unlocked = true;
+            item.unlocked = unlockIndex >= i;
             item.GetComponent<Button>().onClick.AddListener(goToLevel);
             allSections.Add(item);
         }

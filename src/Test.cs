@@ -34,7 +34,7 @@ public class Test
 		modeConfigs.configs.Add (modeConfig);
 		// The path is relative to the working directory; false overwrites any existing file
 		// instead of appending.
-		TextWriter textWriter = new StreamWriter ("Assets/Resources/config.txt", false, Encoding.ASCII);
+		TextWriter textWriter = new StreamWriter ("Assets/Resources/config.txt", false, Encoding.UTF8);
 		textWriter.Write (JsonUtility.ToJson (modeConfigs) + "\n");
 		textWriter.Flush ();
 		textWriter.Close ();

@@ -175,9 +175,13 @@ public class EconomyRuleTests
             Engine.Run(1);
         });
         Assert.DoesNotContain("[ads] interstitial shown", win());
-        Assert.Contains("[ads] interstitial shown", win());
+        Assert.Contains("{From=levelFinish, Condition=level, State=success}", win());
         ads.lastInterstitialShowTime = Util.GetCurrentTime() - 120;
-        Assert.Contains("[ads] interstitial shown", win());
+        Assert.Contains("{From=levelFinish, Condition=time, State=success}", win());
+        // Due, but none loaded: the failure is logged with an empty reason.
+        ads.isInterstitialValid = false;
+        ads.lastInterstitialShowTime = Util.GetCurrentTime() - 120;
+        Assert.Contains("{From=levelFinish, Condition=time, State=failed, Reason=}", win());
 
         Func<float, bool, string> wake = (seconds, video) => Output(() =>
         {

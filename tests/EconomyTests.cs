@@ -59,6 +59,8 @@ public class EconomyTests
             "pause", "wait 61", "resume", "wait 1", "pause", "wait 61", "click freeCoin", "resume", "wait 2", "screen" }).ToArray());
         Assert.Equal(2, HostRun.Count(output, "value=30 {From=game_video}"));
         Assert.Equal(1, HostRun.Count(output, "value=50 {From=level_complete_video}"));
+        // The music comes back after each of the three videos and two interstitials.
+        Assert.Equal(new[] { 5, 5 }, new[] { "pause", "resume" }.Select(a => HostRun.Count(output, "[audio] bg " + a)));
         string[] s = Screens(output);
         Assert.Contains("title: Classic 1 - 4", s[0]);
         Assert.Contains("coinTxt: 254", s[1]);
@@ -78,7 +80,7 @@ public class EconomyTests
     public void MissionsShowProgressPayOnceShowTheBadgeAndGoToAMode()
     {
         using HostRun host = new HostRun();
-        string first = host.Run(WinFirst.Concat(new[] { "call DialogWin.next", "wait 60", "call DialogController.ShowDialog Mission", "wait 1",
+        string first = host.Run(WinFirst.Concat(new[] { "call DialogWin.next", "wait 60", "click mission", "wait 1",
             "screen", "click MirrorModeClear/btnPanel/go", "wait 1", "screen", "click ModeUnlock(Clone)/video", "wait 2", "screen" }).ToArray());
         string[] s = Screens(first);
         foreach (string card in new[] { "LevelComplete/progressTxt: 1/10", "GameTime/progressTxt: 1/5", "Hint/progressTxt: 0/5",
@@ -91,7 +93,8 @@ public class EconomyTests
 
         string second = host.Run("wait 6", "screen", "click mission", "wait 1", "screen", "click Video/btnPanel/go", "wait 0.5",
             "click Video/btnPanel/go", "wait 0.5", "click Video/btnPanel/go", "wait 0.5", "click Video/btnPanel/go", "wait 1", "screen",
-            "click Video/btnPanel/claim", "wait 2", "screen", "click Video/btnPanel/claim");
+            "click Video/btnPanel/claim", "wait 2", "screen", "click Video/btnPanel/claim", "click mission", "wait 1",
+            "click GalaxyModeClear/btnPanel/go", "wait 1", "screen");
         s = Screens(second);
         Assert.DoesNotContain("mission/badge", s[0]);
         Assert.Contains("Video/progressTxt: 1/5", s[1]);
@@ -103,6 +106,8 @@ public class EconomyTests
         Assert.DoesNotContain("mission/badge", s[3]);
         Assert.Contains("coinTxt: 338", s[3]);
         Assert.Contains("no active object Video/btnPanel/claim", second);
+        Assert.Contains("dialogs: DialogModeUnlock", s[4]);
+        Assert.Contains("[screen] scene Home", s[4]);
     }
 
     [Fact]

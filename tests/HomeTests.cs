@@ -70,7 +70,8 @@ public class HomeTests
 
         output = host.Run(Do("wait 6;click Classic;wait 1;click back;wait 1;click right;wait 1;click right;wait 1",
             "click Mirror;wait 1;click video;wait 3;click gotIt;wait 1", Videos(10), Mirror.SelectMany(Win),
-            "screen;click close;wait 2;screen;click Mirror;wait 1;screen;click levelItem[5];wait 1;screen;click unlock;wait 1;screen"));
+            "screen;click close;wait 2;screen;click Mirror;wait 1;screen;click levelItem[5];wait 1;screen",
+            "click close;wait 1;click back;wait 1;click Mirror;wait 1;screen;click levelItem[5];wait 1;click unlock;wait 1;screen"));
         s = Screens(output);
         Assert.DoesNotContain("firework", output);
         Assert.Contains("dialogs: DialogWin, DialogModeUnlock2", s[1]);
@@ -79,8 +80,10 @@ public class HomeTests
         Assert.Contains("Level/title: MIRROR", s[3]);
         Assert.Contains("levelItem/lock [lock]", s[3]);
         Assert.Contains("dialogs: DialogModeUnlock2", s[4]);
-        Assert.DoesNotContain("levelItem/lock [lock]", s[5]);
-        Assert.Contains("coinTxt: 100", s[5]);
+        // Back again, the reused items lock the sixth level alone.
+        Assert.Equal(1, HostRun.Count(s[5], "levelItem/lock [lock]"));
+        Assert.DoesNotContain("levelItem/lock [lock]", s[6]);
+        Assert.Contains("coinTxt: 100", s[6]);
     }
 
     [Fact]

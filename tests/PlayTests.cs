@@ -15,7 +15,8 @@ public class PlayTests
     }
 
     // A first start through the seven classic levels that unlock Sokoban (the first with its guide, the
-    // sixth from the level select), then Home by the unlock dialog and the first Sokoban level.
+    // fourth with the hole guide, the sixth from the level select), then Home by the unlock dialog and
+    // the first Sokoban level.
     // before(i) runs when classic level i has loaded, after(i) when it is won.
     static string[] Campaign(Func<int, IEnumerable<string>> before = null, Func<int, IEnumerable<string>> after = null)
     {
@@ -23,6 +24,7 @@ public class PlayTests
         for (int i = 0; i < HostRun.Classic.Length; i++)
         {
             c.AddRange(before?.Invoke(i) ?? new string[0]);
+            if (i == 3) c.Add("click gotIt");
             if (i == 5) c.AddRange(new[] { "click levelItem[5]", "wait 3" });
             c.AddRange(Swipes(HostRun.Classic[i]));
             if (i == 0) c.AddRange(new[] { "click guideTap", "click guideTap" });
@@ -55,9 +57,11 @@ public class PlayTests
             "manMain(Clone) (-166.4, 420)", "manSimulation(Clone) (0, -586.4)", "steps: 2", "dialogs: DialogWin", "steps: 3");
 
         string galaxy = host.Run(new[] { "wait 8", "click right", "wait 1", "click Galaxy", "wait 1", "click video", "wait 5", "click gotIt", "click gotIt",
-            "swipe left", "wait 1", "screen", "click reset", "wait 3" }.Concat(Swipes("right down right")).Append("screen").ToArray());
+            "swipe left", "wait 1", "screen", "swipe right", "wait 1", "call GalaxyLight[0].get_isActiveAndEnabled", "call GalaxyLight[1].get_isActiveAndEnabled",
+            "click reset", "wait 3" }.Concat(Swipes("right down right")).Append("screen").ToArray());
+        // The glow of a wrap goes out after each move.
         HostRun.InOrder(galaxy, "manMain(Clone) (166.4, 420)", "manSimulation(Clone) (0, -420)", "title: Galaxy 1 - 1", "steps: 1",
-            "dialogs: DialogWin", "steps: 3");
+            "> swipe right", "[host] = False", "[host] = False", "dialogs: DialogWin", "steps: 3");
     }
 
     [Fact]
@@ -121,10 +125,10 @@ public class PlayTests
     {
         using var host = new HostRun();
         string[] home = { "click pause", "click home", "wait 3" };
-        string output = host.Run(Campaign(i => i == 0 ? new[] { "screen", "swipe left", "swipe up", "wait 1", "screen" } : null, i => i == 0 ? new[] { "wait 1", "screen" } : null)
+        string output = host.Run(Campaign(i => i == 0 ? new[] { "screen", "swipe left", "swipe up", "wait 1", "screen" } : i == 3 ? new[] { "screen" } : null,
+                i => i == 0 ? new[] { "wait 1", "screen" } : null)
             .Concat(home).Concat(new[] { "click Sokoban", "wait 4", "screen" }).Concat(home)
-            .Concat(new[] { "click left", "wait 1", "click Classic", "wait 3", "click levelItem[3]", "wait 4", "screen", "click gotIt", "click pause", "click levels", "wait 3",
-                "click levelItem[3]", "wait 4", "screen" }).Concat(home)
+            .Concat(new[] { "click left", "wait 1", "click Classic", "wait 3", "click levelItem[3]", "wait 4", "screen" }).Concat(home)
             .Concat(new[] { "click right", "wait 1", "click right", "wait 1", "click Mirror", "wait 1", "click video", "wait 5", "screen", "click gotIt" }).Concat(home)
             .Concat(new[] { "click Mirror", "wait 4", "screen" }).Concat(home)
             .Concat(new[] { "click right", "wait 1", "click Galaxy", "wait 1", "click video", "wait 5", "screen", "click gotIt", "click gotIt" }).Concat(home)
@@ -132,8 +136,9 @@ public class PlayTests
         HostRun.InOrder(output, "userGuide(Clone)", "> swipe left", "dialogs: none", "steps: 0", "userGuide(Clone)", "> swipe down", "> click guideTap", "> click guideTap",
             "gamelplay_guidecomplete", "> screen", "dialogs: DialogWin", "title: Classic 1 - 1", "> click next");
         Assert.DoesNotContain("userGuide(Clone)", Between(output, "gamelplay_guidecomplete", "> click next"));
-        HostRun.InOrder(output, "dialogs: DialogGuideBoxMode", "title: Box 1 - 1", "> click gotIt", "> click Sokoban", "dialogs: none", "title: Box 1 - 1",
-            "> click levelItem[3]", "dialogs: DialogGuideHole", "title: Classic 1 - 4", "> click levelItem[3]", "dialogs: none", "title: Classic 1 - 4",
+        HostRun.InOrder(output, "dialogs: DialogGuideHole", "title: Classic 1 - 4", "> click gotIt",
+            "dialogs: DialogGuideBoxMode", "title: Box 1 - 1", "> click gotIt", "> click Sokoban", "dialogs: none", "title: Box 1 - 1",
+            "> click levelItem[3]", "dialogs: none", "title: Classic 1 - 4",
             "dialogs: DialogGuideMirrorMode", "title: Mirror 1 - 1", "> click Mirror", "dialogs: none", "title: Mirror 1 - 1",
             "dialogs: DialogGuideGalaxyMode", "title: Galaxy 1 - 1", "> click Galaxy", "dialogs: none", "title: Galaxy 1 - 1");
     }
