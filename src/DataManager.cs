@@ -63,7 +63,7 @@ public class DataManager
         }
         config = JsonUtility.FromJson<ModeConfigs>(configString);
 
-        checkModeConfigs();
+        checkModeConfigs(config);
         return config;
     }
 
@@ -77,8 +77,10 @@ public class DataManager
         {
             string configString = FileHelper.readAllText(PathHelper.CACHE_CONFIG_TEMP_FILE);
             FileHelper.WriteAllText(PathHelper.CACHE_CONFIG_FILE, configString);
-            config = JsonUtility.FromJson<ModeConfigs>(configString);
-            checkModeConfigs();
+            // Checked before it is shared, so the main thread never sees the list being trimmed.
+            ModeConfigs newConfig = JsonUtility.FromJson<ModeConfigs>(configString);
+            checkModeConfigs(newConfig);
+            config = newConfig;
 
             foreach (ModeConfig modeConfig in config.configs)
             {
@@ -96,9 +98,9 @@ public class DataManager
 
                 }
             }
-            // Clearing forces getLevelInfo to re-read the updated section files. The dictionary is
-            // shared with the main thread without a lock.
-            levelsCache.Clear();
+            // A new cache forces getLevelInfo to re-read the updated section files. The old one is
+            // left as it is, for a getLevelInfo call on the main thread that still holds it.
+            levelsCache = new Dictionary<string, List<LevelInfo>>();
             Debug.LogError("关卡数据更新完成!");
         });
         thread.Start();
@@ -129,7 +131,8 @@ public class DataManager
     public static LevelInfo getLevelInfo(GameMode mode, string section, int level)
     {
         string sectionKey = mode.ToString() + "-" + section;
-        if (!levelsCache.ContainsKey(sectionKey))
+        Dictionary<string, List<LevelInfo>> cache = levelsCache;
+        if (!cache.ContainsKey(sectionKey))
         {
 
             Section section1 = getSection(mode, section);
@@ -153,10 +156,10 @@ public class DataManager
             {
                 list.Add(LevelInfo.fromString(str, mode));
             }
-            levelsCache.Add(sectionKey, list);
+            cache.Add(sectionKey, list);
         }
 
-        List<LevelInfo> sectionLevels = levelsCache[sectionKey];
+        List<LevelInfo> sectionLevels = cache[sectionKey];
         // An index past the end returns the last level; for example, level 12 in a 10-level
         // section gives index 9.
         if (level >= sectionLevels.Count)
@@ -254,7 +257,7 @@ public class DataManager
     /// <summary>
     /// Walks backwards so RemoveAt does not skip the next entry.
     /// </summary>
-    private static void checkModeConfigs()
+    private static void checkModeConfigs(ModeConfigs config)
     {
         if (config == null)
         {

@@ -126,11 +126,13 @@ public class DownloadManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A failure does not clear downloadInfos, so later Download calls are refused.
+    /// A failure clears the batch too, so Download accepts new work.
     /// </summary>
     private void onDownloadFail(string url)
     {
         failed = true;
+        retryCount.Clear();
+        downloadInfos.Clear();
         if (onDownloadResult != null)
         {
             onDownloadResult(false);

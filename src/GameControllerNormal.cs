@@ -201,9 +201,7 @@ public class GameControllerNormal : BaseController
 
 		if (manMain != null)
 		{
-			// This adds the handler rather than removing it. The object is destroyed right after,
-			// so the handler does not fire again.
-			manMain.onMoveFinish += onMainManMoveFinish;
+			manMain.onMoveFinish -= onMainManMoveFinish;
 			Destroy(manMain.gameObject);
 		}
 		if (manSimulation != null)

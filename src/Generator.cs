@@ -71,8 +71,7 @@ public class Generator : MonoBehaviour
     }
 
     /// <summary>
-    /// Fits square cells to the panel by the tighter side; the row/column counts look swapped
-    /// against the constraint names but match how cells are indexed here.
+    /// Fits square cells to the panel by the tighter side.
     /// </summary>
     private void init(GridLayoutGroup group, int column, int line)
     {
@@ -81,13 +80,13 @@ public class Generator : MonoBehaviour
         if (width / height > (float)column / (float)line)
         {
             group.constraint = GridLayoutGroup.Constraint.FixedRowCount;
-            group.constraintCount = column;
+            group.constraintCount = line;
             itemWidth = (height - group.padding.top - group.padding.bottom - (float)(group.constraintCount - 1) * group.spacing.y) / (float)line;
         }
         else
         {
             group.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
-            group.constraintCount = line;
+            group.constraintCount = column;
             itemWidth = (width - group.padding.right - group.padding.left - (float)(group.constraintCount - 1) * group.spacing.x) / (float)column;
         }
         group.cellSize = new Vector2(itemWidth, itemWidth);

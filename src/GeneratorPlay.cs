@@ -311,13 +311,18 @@ public class GeneratorPlay : MonoBehaviour
 
     public void stepBack()
     {
-        // Null means there is nothing to undo. Otherwise index 0 is the main cell and index 1 is
-        // the simulation cell, and both figures jump without animation.
+        // Null means there is nothing to undo. Otherwise index 0 is the main cell, index 1 is the
+        // simulation cell and, in box-pushing mode, index 2 is the box cell; all jump without
+        // animation.
         Vector2[] result = levelInfo.stepBack();
         if (result != null)
         {
             manMain.transform.position = mainGrid.getCellByPos(result[0]).transform.position;
             manSimulation.transform.position = simulationGrid.getCellByPos(result[1]).transform.position;
+            if (box != null)
+            {
+                box.transform.position = simulationGrid.getCellByPos(result[2]).transform.position;
+            }
         }
     }
 
@@ -354,6 +359,7 @@ public class GeneratorPlay : MonoBehaviour
             {
                 yield return new WaitForSeconds(1);
             }
+            yield return new WaitForEndOfFrame();
             CaptureScreenshot2(i);
             i++;
         }
@@ -372,6 +378,7 @@ public class GeneratorPlay : MonoBehaviour
         screenShot.Apply();
 
         var bytes = screenShot.EncodeToJPG();
+        Destroy(screenShot);
         string path = Application.persistentDataPath + "/" + index + ".jpg";
         System.IO.File.WriteAllBytes(path, bytes);
     }

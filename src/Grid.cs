@@ -85,7 +85,7 @@ public class Grid : MonoBehaviour
         float parentWidth = (grid.gameObject.transform as RectTransform).rect.width;
         float parentHeight = (grid.gameObject.transform as RectTransform).rect.height;
         // If the parent is relatively wider than the board, height is the limiting side, so
-        // columns are fixed and the size is solved from the height.
+        // columns are fixed and the size is solved from the height and the row count.
         if (parentWidth / parentHeight > data.GetLength(1) * 1f / data.GetLength(0))
         {
             grid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
@@ -94,7 +94,7 @@ public class Grid : MonoBehaviour
             // Spacing is itemWidth/15, so n cells plus n-1 gaps fill the length: n*w + (n-1)*w/15
             // = L gives w = L*15/(16n-1). For example, L=1000 and n=5 gives 1000*15/79, about
             // 189.9, which is then capped at 156.
-            itemWidth = (parentHeight - grid.padding.top - grid.padding.bottom) * scale / ((scale + 1) * grid.constraintCount - 1);
+            itemWidth = (parentHeight - grid.padding.top - grid.padding.bottom) * scale / ((scale + 1) * data.GetLength(0) - 1);
             if (itemWidth > 156)
             {
                 itemWidth = 156;
@@ -107,7 +107,7 @@ public class Grid : MonoBehaviour
             grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
             grid.constraintCount = data.GetLength(0);
             float scale = 15f;
-            itemWidth = (parentWidth - grid.padding.right - grid.padding.left) * scale / ((scale + 1) * grid.constraintCount - 1);
+            itemWidth = (parentWidth - grid.padding.right - grid.padding.left) * scale / ((scale + 1) * data.GetLength(1) - 1);
             if (itemWidth > 156)
             {
                 itemWidth = 156;

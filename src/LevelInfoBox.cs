@@ -120,6 +120,9 @@ public class LevelInfoBox : LevelInfo
         mainStart.position = posDir[0];
         simulationStart.position = posDir[1];
         box.position = posDir[2];
+        updateVertexID(mainStart, true);
+        updateVertexID(simulationStart, false);
+        updateVertexID(box, false);
         return posDir;
     }
 

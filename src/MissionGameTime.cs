@@ -34,21 +34,24 @@ public class MissionGameTime : IMission
 
     private void onMinute()
     {
+        // Reloads the minutes of the day at tick time, so a session crossing midnight counts
+        // into the new day from that day's own count.
+        refresh();
         if (isClaimed())
         {
+            startTimer();
             return;
         }
 
         bool pre = isComplete();
-        // The timer is not rescheduled after completion or claim, so counting stops for this
-        // session.
+        // After completion or claim the timer keeps going without counting, so the next day is
+        // counted again.
         if (pre)
         {
+            startTimer();
             return;
         }
         min++;
-        // Saved under the day at tick time, so a session crossing midnight counts into the new
-        // day.
         PrefManager.setMissionGameTimeLength(Util.GetCurrentTimeInDays(), min);
         if (pre != isComplete())
         {

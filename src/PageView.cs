@@ -103,7 +103,10 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDrag
             alphaTrees.Add(childRects[i].GetComponent<AlphaTree>());
             animators.Add(childRects[i].GetComponent<Animator>());
             // Animators on pages other than the current one are paused until their page is shown.
-            animators[i].speed = 0;
+            if (animators[i] != null)
+            {
+                animators[i].speed = 0;
+            }
         }
 
         posList.Add(1f);
@@ -111,7 +114,10 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDrag
         childOffsets.Add(childRects[childCount - 1].anchoredPosition.x);
         alphaTrees.Add(childRects[childCount - 1].GetComponent<AlphaTree>());
         animators.Add(childRects[childCount - 1].GetComponent<Animator>());
-        animators[childCount - 1].speed = 0;
+        if (animators[childCount - 1] != null)
+        {
+            animators[childCount - 1].speed = 0;
+        }
         
         currentPageIndex = 0;
         tempIndex = 0;
@@ -236,6 +242,7 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDrag
             }
             rect.horizontalNormalizedPosition = posList[index];
             targethorizontal = posList[index];
+            lastIndex = currentPageIndex;
             currentPageIndex = index;
             tempIndex = index;
             onPageChanged();

@@ -143,7 +143,7 @@ public class PrefManager {
             return new object[2] { "0", 0 };
         }
         string section = sectionLevel.Split('-')[0];
-        string level = sectionLevel.Split('-')[1];
+        int level = int.Parse(sectionLevel.Split('-')[1]);
         return new object[2] { section, level };
     }
 

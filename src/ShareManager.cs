@@ -6,14 +6,16 @@ public class ShareManager
 {
     private static IEnumerator CaptureScreenshot2(Rect realRect, Rect rect, string msg)
     {
-        // The pixels are read 0.2 s after the coroutine starts. Both rects cover the full screen:
-        // rect sets the texture size and realRect sets the area read.
+        // The pixels are read at the end of the frame 0.2 s after the coroutine starts. Both rects
+        // cover the full screen: rect sets the texture size and realRect sets the area read.
         yield return new WaitForSeconds(0.2f);
+        yield return new WaitForEndOfFrame();
         Texture2D screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
         screenShot.ReadPixels(realRect, 0, 0);
         screenShot.Apply();
 
         byte[] bytes = screenShot.EncodeToJPG();
+        Object.Destroy(screenShot);
         // The file name is fixed, so each capture overwrites the previous screenshot.
         string filename = Application.persistentDataPath + "/Screenshot.jpg";
         System.IO.File.WriteAllBytes(filename, bytes);

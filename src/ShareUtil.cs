@@ -19,9 +19,8 @@ public class ShareUtil
 			intentClass.GetStatic<string> ("EXTRA_STREAM"),
 			uri
 		});
-		// The MIME type is always PNG, whatever the file holds.
 		intent.Call<AndroidJavaObject> ("setType", new object[] {
-			"image/png"
+			"image/jpeg"
 		});
 		intent.Call<AndroidJavaObject> ("putExtra", new object[] {
 			intentClass.GetStatic<string> ("EXTRA_TEXT"),

@@ -62,8 +62,7 @@ public class Solver : ISolver {
             }
         }
 
-        if (!success) {
-            // Unlike the goal branch, this calls the listener without a null check.
+        if (!success && listener != null) {
             onResult(null, listener);
         }
     }

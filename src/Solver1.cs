@@ -54,7 +54,7 @@ public class Solver1 : ISolver {
                 onResult(result, listener);
             }
         }
-        else {
+        else if (listener != null) {
             onResult(null, listener);
         }
     }

@@ -115,6 +115,8 @@ public class LevelInfo:IComparable<LevelInfo>,IEquatable<LevelInfo>
 		simulationStepCache.RemoveAt (simulationStepCache.Count - 1);
 		mainStart.position = ret [0];
 		simulationStart.position = ret [1];
+		updateVertexID (mainStart,true);
+		updateVertexID (simulationStart,false);
 		return ret;
 	}
 

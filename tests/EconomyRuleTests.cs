@@ -94,6 +94,18 @@ public class EconomyRuleTests
         mirror.onClaim();
         Assert.Equal(coins + config.mission_mirror_clear_reward, PrefManager.getCoin());
         Assert.True(new MissionMirrorModeClear().isClaimed());
+
+        config.mission_gameTime_length = 1;
+        MissionGameTime time = (MissionGameTime)MissionCenter.Instance.getMission(MissionType.GameTime);
+        time.refresh();
+        Engine.Run(61);
+        Assert.True(time.isComplete());
+        time.onClaim();
+        Engine.Run(61);
+        PlayerPrefs.DeleteAll();                             // the next day: nothing counted or claimed
+        MissionCenter.Instance.OnApplicationPause(false);
+        Engine.Run(61);
+        Assert.Equal(1, time.min);
     }
 
     [Fact]

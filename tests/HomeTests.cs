@@ -49,10 +49,12 @@ public class HomeTests
         Assert.Contains("dialogs: DialogModeUnlock", s[3]);
         Assert.Contains("MainNormal/title: Mirror 1 - 1", s[4]);
 
-        s = Screens(host.Run("wait 6", "screen", "click left", "wait 1", "click left", "wait 1", "click Classic", "wait 1", "screen"));
+        s = Screens(host.Run("wait 6", "screen", "click left", "wait 1", "click left", "wait 1", "click Classic", "wait 1", "screen",
+            "key Escape", "wait 2", "click right", "wait 1", "call PageView.pageTo 0", "click Classic", "wait 1", "screen"));
         Assert.Contains("Home/title2: MIRROR", s[1]);
         Assert.Contains("Home/pager/content/Mirror/lock [lockFreeTry]", s[1]);
         Assert.Contains("Level/title: CLASSIC", s[2]);
+        Assert.Contains("Level/title: CLASSIC", s[3]);                  // the page that pageTo shows is the one entered
     }
 
     [Fact]

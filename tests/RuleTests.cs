@@ -90,6 +90,7 @@ public class RuleTests
         for (int i = 0; i < 8; i++) Assert.NotNull(info.stepBack());
         At(info, 1, 1, 0, 1);
         Assert.Null(info.stepBack());
+        Assert.Equal((4, 1), (info.mainStart.id, info.simulationStart.id));
 
         LevelInfo mirror = Level(GameMode.MIRROR, "000|000|000", 4, "000|000|010", 4, 0);
         Assert.Null(Move(mirror, U).sim);                    // the twin goes down into the block
@@ -144,6 +145,7 @@ public class RuleTests
         box.stepBack();
         Assert.Equal(new Vector2(1, 1), box.box.position);
         At(box, 1, 0, 1, 0);
+        Assert.Equal((3, 3, 4), (box.mainStart.id, box.simulationStart.id, box.box.id));
 
         var wall = (LevelInfoBox)Level(GameMode.SOKOBAN, "000|000|000", 4, "000|010|000|000", 10, 0, sb: 7);
         Assert.Null(Move(wall, U).sim);
@@ -243,6 +245,7 @@ public class RuleTests
 
         TestSetup.BootOnce();
         PlayerPrefs.DeleteAll();
+        Assert.Equal(new object[] { "0", 0 }, PrefManager.getLastPlay(GameMode.CLASSIC));
         LevelManager.mode = GameMode.CLASSIC;
         LevelManager.section = "1";
         for (int level = 0; level < 5; level++)
@@ -250,7 +253,7 @@ public class RuleTests
             LevelManager.level = level;
             LevelManager.levelComplete(5);
             Assert.Equal(level, PrefManager.getPassedLevel(GameMode.CLASSIC, "1"));
-            Assert.Equal(level < 4 ? new object[] { "1", "" + (level + 1) } : new object[] { "2", "0" }, PrefManager.getLastPlay(GameMode.CLASSIC));
+            Assert.Equal(level < 4 ? new object[] { "1", level + 1 } : new object[] { "2", 0 }, PrefManager.getLastPlay(GameMode.CLASSIC));
         }
         Assert.Equal(1, PrefManager.getUnlockSection(GameMode.CLASSIC));
         Assert.True(PrefManager.getSectionAnim(GameMode.CLASSIC));

@@ -132,6 +132,7 @@ public class ServiceRuleTests
 
             Assert.False(Download("/a.txt", "/missing.txt"));
             Assert.Equal(4, server.Hits.Count(h => h == "/missing.txt"));
+            Assert.True(Download("/b.txt"));                 // a failed batch leaves room for the next
         }
         finally
         {

@@ -45,9 +45,11 @@ namespace UnityEngine
             for (int i = 0; i < rgb.Length; i++) rgb[i] = 255;
         }
 
-        // The stand-in draws nothing, so the screen is black: the read area turns black.
+        // The stand-in draws nothing, so the screen is black: the read area turns black. As in the
+        // engine, the screen can be read only at the end of a frame.
         public void ReadPixels(Rect source, int destX, int destY)
         {
+            if (!Engine.atFrameEnd) Debug.LogError("ReadPixels was called to read pixels from system frame buffer, while not inside drawing frame.");
             for (int y = destY; y < Mathf.Min(height, destY + (int)source.height); y++)
                 for (int x = destX; x < Mathf.Min(width, destX + (int)source.width); x++)
                     for (int c = 0; c < 3; c++) rgb[(y * width + x) * 3 + c] = 0;

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's player loop (no such class in the engine): the frame clock, the
 // lifecycle messages by name (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy,
-// OnApplicationPause, OnApplicationFocus), coroutines, Invokes, layout, end-of-frame destroys and scene
-// loads, and the registries of scene builders and resources that the host fills.
+// OnApplicationPause, OnApplicationFocus), coroutines, Invokes, layout, end-of-frame coroutines,
+// destroys and scene loads, and the registries of scene builders and resources that the host fills.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,6 +28,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         internal static string pendingScene;
+        internal static bool atFrameEnd;
         static int building;
 
         internal class Invocation
@@ -98,6 +99,9 @@ namespace UnityEngine
                 if (c.started && IsRunning(c)) Call(c, "LateUpdate");
             foreach (Component c in LiveBehaviours())
                 if (c is IEngineLayout layout && IsRunning(c)) layout.DoLayout();
+            atFrameEnd = true;
+            foreach (Coroutine co in coroutines.ToArray()) if (co.waitingOn is WaitForEndOfFrame && Ready(co)) Resume(co);
+            atFrameEnd = false;
             Input.EndFrame();
             EndOfFrame();
         }
@@ -237,6 +241,7 @@ namespace UnityEngine
             if (co.owner == null || !co.owner.gameObject.activeInHierarchy) { co.done = true; return false; }
             object w = co.waitingOn;
             if (w is WaitForSeconds) return Time.time + 1e-4f >= co.resumeAt;
+            if (w is WaitForEndOfFrame) return atFrameEnd;
             if (w is Coroutine other) return other.done;
             if (w != null)
             {

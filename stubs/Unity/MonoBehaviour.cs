@@ -14,6 +14,8 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
